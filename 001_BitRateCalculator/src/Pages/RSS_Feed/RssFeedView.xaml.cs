@@ -1,0 +1,24 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BitRateCalculator.Pages.RSS_Feed
+{
+    [XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class RssFeedView : ContentPage
+    {
+        private RssFeedViewModel _rssFeedVm = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<RssFeedViewModel>();
+        
+        public RssFeedView ()
+		{
+			InitializeComponent ();
+		}
+
+        private void OnGOTOSiteClicked(object sender, EventArgs e)
+        {
+            // Uses SelectedFeed from the list's two-way binding, not the tapped cell's item; Uri
+            // throws on null or relative links.
+            Device.OpenUri(new Uri(_rssFeedVm.SelectedFeed.Link));
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using Application = Android.App.Application;
+using BitRateCalculator.Droid;
+using BitRateCalculator.Services.Dependency;
+
+[assembly: Xamarin.Forms.Dependency(typeof(AppVersion_Android))]
+
+namespace BitRateCalculator.Droid
+{
+    public class AppVersion_Android : IAppVersionNumber
+    {
+        public string GetVersionNumber()
+        {
+            Android.Content.Context ctx = Application.Context;
+            return ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0).VersionName;
+        }
+
+        public string GetBitrateStdVersion()
+        {
+            try
+            {
+                //with assembly.load a dll reference is not needed
+                Assembly lib = Assembly.Load("PeakBitrateStd.dll");
+                string version = lib.GetName().Version.ToString();
+                string shortVersion = new string(version.Reverse().Skip(4).Reverse().ToArray());
+                return shortVersion;
+            }
+            catch
+            {
+                // Any load or parse failure yields this placeholder, so callers always get a
+                // string.
+                return "???";
+            }
+        }
+    }
+}
