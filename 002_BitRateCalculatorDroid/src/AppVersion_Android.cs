@@ -21,8 +21,8 @@ namespace BitRateCalculator.Droid
         {
             try
             {
-                //with assembly.load a dll reference is not needed
-                Assembly lib = Assembly.Load("PeakBitrateStd.dll");
+                //loaded by its assembly name (not the dll's file name), so no dll reference is needed
+                Assembly lib = Assembly.Load("PeakBitrateStd");
                 string version = lib.GetName().Version.ToString();
                 string shortVersion = new string(version.Reverse().Skip(4).Reverse().ToArray());
                 return shortVersion;

@@ -76,7 +76,7 @@ namespace Peak.Can.Bitrate
                         for (uint tseg2 = _minTseg2; tseg2 <= _maxTseg2 && tseg2 < n - _minTseg1; tseg2++)
                         {
                             uint tseg1 = n - 1 - tseg2;
-                            double samplePoint = (1.0 + tseg1) / n * 100;
+                            double samplePoint = (1.0 + tseg1) * 100 / n;
                             uint jump = (filter & FilterOptions.SynchronizationJumpWidth) != FilterOptions.None ? sjw : 1;
                             if (tseg1 > _maxTseg1 || jump > tseg2
                                 || ((filter & FilterOptions.SamplePoint) != FilterOptions.None && (samplePoint < minSamplePoint || samplePoint > maxSamplePoint)))

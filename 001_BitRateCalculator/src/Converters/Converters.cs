@@ -35,8 +35,8 @@ namespace BitRateCalculator.Converters
         {
             if (value == null)
                 return null;
-            // The value must be a bool: true gives white, false light gray.
-            return (bool)value ? Color.White : Color.LightGray;
+            // The value must be a bool: true (a read feed) gives light gray, false white.
+            return (bool)value ? Color.LightGray : Color.White;
         }
 
         public Object ConvertBack(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)

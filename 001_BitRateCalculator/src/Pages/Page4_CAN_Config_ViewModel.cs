@@ -157,9 +157,9 @@ namespace BitRateCalculator.Pages
 
             BitrateSeeker instance = SimpleIoc.Default.GetInstance<BitrateSeeker>();
 
-            // Keeps only TimeQuantaCount and SynchronizationJumpWidth, which the other page sets,
+            // Keeps only TimeQuantumCount and SynchronizationJumpWidth, which the other page sets,
             // and clears every other flag, so nothing from an earlier run of this page survives.
-            instance.FilterBy &= FilterOptions.TimeQuantaCount | FilterOptions.SynchronizationJumpWidth;
+            instance.FilterBy &= FilterOptions.TimeQuantumCount | FilterOptions.SynchronizationJumpWidth;
             instance.FilterBy |= FilterOptions.Frequency;
 
             instance.RequiredFrequencies = ChbFrequencyOperator.GetRequiredFrequencies(AvailableFrequencies
@@ -168,7 +168,7 @@ namespace BitRateCalculator.Pages
             
             if (IsSamplePointChecked)
             {
-                instance.FilterBy |= FilterOptions.TimeQuantaCount;
+                instance.FilterBy |= FilterOptions.SamplePoint;
 
                 BoundCalculator samplePointBounds = new BoundCalculator(TxtSamplePointFrom, TxtSamplePointTo);
 

@@ -137,13 +137,13 @@ namespace BitRateCalculator.Pages
 
             BitrateSeeker instance = SimpleIoc.Default.GetInstance<BitrateSeeker>();
 
-            // Keeps only the Frequency and FrequencyTolerance flags set elsewhere and clears this
+            // Keeps only the Frequency and SamplePoint flags set elsewhere and clears this
             // page's flags, so each checkbox below alone decides whether its filter is on.
-            instance.FilterBy &= FilterOptions.Frequency | FilterOptions.FrequencyTolerance;
+            instance.FilterBy &= FilterOptions.Frequency | FilterOptions.SamplePoint;
 
             if (IsTimeQuantaChecked)
             {
-                instance.FilterBy |= FilterOptions.TimeQuantaCount;
+                instance.FilterBy |= FilterOptions.TimeQuantumCount;
                 BoundCalculator timeQuantaBounds = new BoundCalculator(TxtTimeQuantaFrom, TxtTimeQuantaTo);
                 // If a bound has a fraction, the cast drops it, so 8.9 becomes 8 quanta.
                 instance.MinimumTimeQuantumCount = (uint)timeQuantaBounds.LowerBound;

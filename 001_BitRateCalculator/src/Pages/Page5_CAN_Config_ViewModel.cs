@@ -175,6 +175,8 @@ namespace BitRateCalculator.Pages
             _noOfElementsToBeLoaded = 30;
             // -1 means no tap recorded, so the next tap on any cell counts as a first tap.
             _latestRecordedTap = -1;
+            // A rerun starts with no opened cell, as the previous matches are gone.
+            PreviouslySelectedMatch = null;
 
             SortingDirectionImageUp = ImageSource.FromResource(nameof(BitRateCalculator) + ".Images.UpSorting.png");
             SortingDirectionImageDown = ImageSource.FromResource(nameof(BitRateCalculator) + ".Images.DownSorting.png");
@@ -300,7 +302,7 @@ namespace BitRateCalculator.Pages
                     Bitrate = (Math.Round(item.BitsPerSecond, 2)).ToString(),
                     SamplePoint = (Math.Round(item.SamplePoint, 2)).ToString(),
                     MatchDetails = GetMatchDetails(item),
-                    DetailsAreaHeight = (((item.Type.Equals(BitrateType.BTR) || item.Type.Equals(BitrateType.Rational))) ? "195" : "170")
+                    DetailsAreaHeight = (((item.Type.Equals(BitrateType.BTR0BTR1) || item.Type.Equals(BitrateType.Rational))) ? "195" : "170")
                 });
                 count++;
             }
@@ -321,7 +323,7 @@ namespace BitRateCalculator.Pages
                 TQ = singleBitrate.Tq.ToString(ci),
                 Tbit = singleBitrate.Tbit.ToString(ci)
             };
-            if (singleBitrate.Type.Equals(BitrateType.BTR) || singleBitrate.Type.Equals(BitrateType.Rational))
+            if (singleBitrate.Type.Equals(BitrateType.BTR0BTR1) || singleBitrate.Type.Equals(BitrateType.Rational))
             {
                 match.IsVisibleBitrate = true;
                 // Four upper-case hex digits with zero padding, e.g. 0x1C gives "001Ch".
@@ -377,19 +379,20 @@ namespace BitRateCalculator.Pages
         }
         private void SortTheObtainedMatches(string criteria)
         {
+            // The values are display text, so they are parsed to sort by number.
             switch (criteria)
             {
                 case "Frequency":
-                    Matches = new List<CANMatch>(Matches.OrderBy(o => o.Frequency));
+                    Matches = new List<CANMatch>(Matches.OrderBy(o => double.Parse(o.Frequency)));
                     break;
                 case "Sample point":
-                    Matches = new List<CANMatch>(Matches.OrderBy(o => o.SamplePoint));
+                    Matches = new List<CANMatch>(Matches.OrderBy(o => double.Parse(o.SamplePoint)));
                     break;
                 case "Bitrate":
-                    Matches = new List<CANMatch>(Matches.OrderBy(o => o.Bitrate));
+                    Matches = new List<CANMatch>(Matches.OrderBy(o => double.Parse(o.Bitrate)));
                     break;
                 case "Bit duration":
-                    Matches = new List<CANMatch>(Matches.OrderBy(o => o.BitDuration));
+                    Matches = new List<CANMatch>(Matches.OrderBy(o => double.Parse(o.BitDuration)));
                     break;
                 // Unknown criteria keep the order, but Ids are still renumbered and the selection
                 // cleared.

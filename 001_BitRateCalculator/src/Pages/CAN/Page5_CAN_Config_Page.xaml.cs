@@ -17,6 +17,9 @@ namespace BitRateCalculator.Pages.CAN
     {
         public Page5_CAN_Config_Page()
         {
+            // Set before the BindingContext is taken from the locator, so a page opened after a
+            // calculation lists that calculation's matches.
+            Globals.LoadData = true;
             InitializeComponent();
             // Both arrows sit in the same cell. Starting them opposite keeps exactly one visible,
             // because the toggle flips both.

@@ -1,21 +1,12 @@
-using BitRateCalculator.CanNetworks;
-using BitRateCalculator.ViewModels;
-using BitRateCalculator.Xaml;
 using Plugin.Settings;
 using System;
 using Xamarin.Forms.Xaml;
 
 namespace BitRateCalculator.Pages.CANFD
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Pages\\CANFD\\Page4\\Page4_CANFD_Page.xaml")]
     public partial class Page4_CANFD_Page : Xamarin.Forms.ContentPage
 	{
-		public Page4_CANFD_Page ()
-		{
-			InitializeComponent ();
-		}
-
         private async void OnNextButtonClicked(object sender, EventArgs e)
         {
             try

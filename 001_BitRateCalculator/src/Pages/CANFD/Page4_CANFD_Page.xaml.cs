@@ -5,8 +5,10 @@ using BitRateCalculator.Helpers.Behaviors;
 using BitRateCalculator.Extensions;
 using BitRateCalculator.Pages.MISC;
 using System.Diagnostics;
-using PeakCAN.LibraryID;
-using BitRateCalculator.Pages.Common.BaseDeviceSelection;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
+using System.Collections.Generic;
 
 namespace BitRateCalculator.Pages.CANFD
 {
@@ -107,6 +109,7 @@ namespace BitRateCalculator.Pages.CANFD
             var frequencyList = new NoAnimationListView
             {
                 HeightRequest = 280,
+                ItemTemplate = CreateFrequencyItemTemplate(),
                 BackgroundColor = Color.WhiteSmoke,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -131,6 +134,61 @@ namespace BitRateCalculator.Pages.CANFD
             section.Children.Add(frequencyList);
             section.Children.Add(descriptionLabel);
             return section;
+        }
+
+        private DataTemplate CreateFrequencyItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var designatorLabel = new Label
+                {
+                    TextColor = Color.Black,
+                    FontSize = 18,
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand
+                };
+                // Binding paths are plain strings, so renaming the item's properties breaks these
+                // bindings without a compile error.
+                designatorLabel.SetBinding(Label.TextProperty, "Designator", BindingMode.OneWay);
+                designatorLabel.Margin = new OnPlatform<Thickness>
+                {
+                    Platforms =
+                    {
+                        new On
+                        {
+                            // Only iOS gets the 20-unit left indent; other platforms keep a zero
+                            // margin.
+                            Platform = new List<string> { Device.iOS },
+                            Value = new Thickness(20, 0, 0, 0)
+                        }
+                    }
+                };
+
+                // Scale shrinks only the drawn image; the layout still reserves its full size.
+                var checkedImage = new Image
+                {
+                    HorizontalOptions = LayoutOptions.EndAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    Scale = 0.5
+                };
+                checkedImage.SetBinding(Image.SourceProperty, "FreqCheckedImage");
+                // The path must match the item's property name exactly, including the lowercase
+                // "isSelected", or the check mark never appears.
+                checkedImage.SetBinding(VisualElement.IsVisibleProperty, "isSelected");
+
+                var rowLayout = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal
+                };
+                // The label comes first, so the check mark stays at the right end.
+                rowLayout.Children.Add(designatorLabel);
+                rowLayout.Children.Add(checkedImage);
+
+                return new NonFlashingViewCell
+                {
+                    View = rowLayout
+                };
+            });
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace BitRateCalculator.Pages.CANFD
             {
                 EntryValidation.ValidateTimeQuantaEntries(_txtTimeQuantaFrom, _txtTimeQuantaTo, MinimumTimeQuanta, MaximumTimeQuanta);
 
-                m_seekerFD.ArbitrationFilterBy |= FilterOptions.Quantum;
+                m_seekerFD.ArbitrationFilterBy |= FilterOptions.TimeQuantumCount;
                 // Convert.ToUInt32 also throws on fractional text such as "12.5", and that too
                 // ends in the alert.
                 m_seekerFD.ArbitrationMinimumQuantumCount = Convert.ToUInt32(_txtTimeQuantaFrom);

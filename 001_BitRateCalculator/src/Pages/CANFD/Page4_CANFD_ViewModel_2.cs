@@ -137,10 +137,10 @@ namespace BitRateCalculator.Pages.CANFD
                     if(IsSamplePointChecked == false)
                         StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy ^ FilterOptions.SamplePoint;
                 }
-                if((StoredBitrateSeeker.DataFilterBy & FilterOptions.Quantum) != FilterOptions.None)
+                if((StoredBitrateSeeker.DataFilterBy & FilterOptions.TimeQuantumCount) != FilterOptions.None)
                 {
                     if(IsTimeQuantaChecked == false)
-                        StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy ^ FilterOptions.Quantum;
+                        StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy ^ FilterOptions.TimeQuantumCount;
                 }
 
                 // The flag and bounds are reapplied on every run, so values from an earlier run
@@ -155,7 +155,7 @@ namespace BitRateCalculator.Pages.CANFD
 
                 if (IsTimeQuantaChecked)
                 {
-                    StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy | FilterOptions.Quantum;
+                    StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy | FilterOptions.TimeQuantumCount;
                     BoundCalculator bounds = new BoundCalculator(TxtTimeQuantaFrom, TxtTimeQuantaTo);
                     StoredBitrateSeeker.DataMinimumQuantumCount = (uint)bounds.LowerBound;
                     StoredBitrateSeeker.DataMaximumQuantumCount = (uint)bounds.UpperBound;

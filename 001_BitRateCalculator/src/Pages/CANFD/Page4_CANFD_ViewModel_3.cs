@@ -112,28 +112,28 @@ namespace BitRateCalculator.Pages.CANFD
             BitrateSeekerFD StoredBitrateSeeker = (BitrateSeekerFD)SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
             // XOR is applied only after the flag is found set. On an unset flag it would turn the
             // SJW filter on.
-            if ((StoredBitrateSeeker.ArbitrationFilterBy & FilterOptions.SJW) != FilterOptions.None)
+            if ((StoredBitrateSeeker.ArbitrationFilterBy & FilterOptions.SynchronizationJumpWidth) != FilterOptions.None)
             {
                 if (IsNominalSyncronisationJumpWidthChecked == false)
-                    StoredBitrateSeeker.ArbitrationFilterBy = StoredBitrateSeeker.ArbitrationFilterBy ^ FilterOptions.SJW;
+                    StoredBitrateSeeker.ArbitrationFilterBy = StoredBitrateSeeker.ArbitrationFilterBy ^ FilterOptions.SynchronizationJumpWidth;
             }
-            if ((StoredBitrateSeeker.DataFilterBy & FilterOptions.SJW) != FilterOptions.None)
+            if ((StoredBitrateSeeker.DataFilterBy & FilterOptions.SynchronizationJumpWidth) != FilterOptions.None)
             {
                 if (IsDataSyncronisationJumpWidthChecked == false)
-                    StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy ^ FilterOptions.SJW;
+                    StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy ^ FilterOptions.SynchronizationJumpWidth;
             }
 
             // The nominal width maps to the seeker's arbitration-phase settings; the data width
             // goes to the data-phase ones below.
             if (IsNominalSyncronisationJumpWidthChecked)
             {
-                StoredBitrateSeeker.ArbitrationFilterBy = StoredBitrateSeeker.ArbitrationFilterBy | FilterOptions.SJW;
+                StoredBitrateSeeker.ArbitrationFilterBy = StoredBitrateSeeker.ArbitrationFilterBy | FilterOptions.SynchronizationJumpWidth;
                 StoredBitrateSeeker.ArbitrationSynchronizationJumpWidth = Convert.ToUInt32(TxtNominalSyncronisationJumpWidth);
             }
 
             if (IsDataSyncronisationJumpWidthChecked)
             {
-                StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy | FilterOptions.SJW;
+                StoredBitrateSeeker.DataFilterBy = StoredBitrateSeeker.DataFilterBy | FilterOptions.SynchronizationJumpWidth;
                 StoredBitrateSeeker.DataSynchronizationJumpWidth = Convert.ToUInt32(TxtDataSyncronisationJumpWidth);
             }
 

@@ -264,6 +264,8 @@ namespace BitRateCalculator.Pages.CANFD
             _noOfElementsToBeLoaded = 30;
             // -1 means no tap is recorded. Match Ids start at 1.
             _latestRecordedTap = -1;
+            // A cell opened on an earlier run's page is not in the new lists.
+            PreviouslySelectedMatch = null;
 
             SoringDirectionImageUp = Xamarin.Forms.ImageSource.FromResource("BitRateCalculator.Images.UpSorting.png");
             SoringDirectionImageDown = Xamarin.Forms.ImageSource.FromResource("BitRateCalculator.Images.DownSorting.png");
@@ -506,8 +508,9 @@ namespace BitRateCalculator.Pages.CANFD
             {
                 case "Frequency":
                     // Each pick sorts ascending from scratch, whatever direction was toggled
-                    // before. The new list holds the same match objects in a new order.
-                    Matches = new List<CANFDMatch>(Matches.OrderBy(o => o.FrequencyString));
+                    // before. The new list holds the same match objects in a new order. The
+                    // string values are display text, so they are parsed to sort by number.
+                    Matches = new List<CANFDMatch>(Matches.OrderBy(o => double.Parse(o.FrequencyString)));
                     break;
 
                 case "Sample point":
@@ -519,7 +522,7 @@ namespace BitRateCalculator.Pages.CANFD
                     break;
 
                 case "Bit duration":
-                    Matches = new List<CANFDMatch>(Matches.OrderBy(o => o.NominalClocksPerBitString));
+                    Matches = new List<CANFDMatch>(Matches.OrderBy(o => double.Parse(o.NominalClocksPerBitString)));
                     break;
             }
 

@@ -1,10 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using System.Diagnostics;
+using System;
 using BitRateCalculator.Extensions;
 using BitRateCalculator.Helpers;
 using BitRateCalculator.Helpers.Behaviors;
+using BitRateCalculator.Pages.CAN;
 using BitRateCalculator.Pages.MISC;
+using GalaSoft.MvvmLight.Ioc;
 
 namespace BitRateCalculator.Pages.FlexCAN {
 	
@@ -15,6 +17,35 @@ namespace BitRateCalculator.Pages.FlexCAN {
 		/// Shared by the option switches and the busy indicator so they keep one colour.
 		/// </summary>
 		private static readonly Color AccentColor = Color.FromHex("#C81E3C");
+
+		private Label chbSamplePointLabel;
+		private Switch chbSamplePoint;
+		private Label chbTimeQuantaLabel;
+		private Switch chbTimeQuanta;
+		private Label chbSjwLabel;
+		private Switch chbSjw;
+		private ActivityIndicator Spinner;
+
+		public Page4_FlexCAN_Page() {
+			InitializeComponent();
+		}
+
+		private async void onCalculateButtonClicked(object sender, EventArgs e) {
+			// Errors become an alert here; an async void handler has no caller to catch them.
+			try {
+				var viewModel = SimpleIoc.Default.GetInstance<Page4_FlexCAN_ViewModel>();
+				viewModel.IsLoadingResults = true;
+				if (viewModel.CalculateBitRateValues()) {
+					await Navigation.PushAsync(new Page5_CAN_Config_Page());
+					// Cleared only after the results page is pushed, so the spinner shows through
+					// navigation.
+					viewModel.IsLoadingResults = false;
+				}
+			}
+			catch (Exception ex) {
+				Globals.LongAlert("Calculation error: " + ex.Message);
+			}
+		}
 
 		/// <summary>
 		/// Builds the page in code. Every binding without an explicit source resolves against the

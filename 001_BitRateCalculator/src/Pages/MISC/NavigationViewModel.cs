@@ -97,7 +97,7 @@ namespace BitRateCalculator.Pages.MISC
         IsBusy = true;
         var httpClient = new HttpClient();
 
-        string url = "https://www.newsfeed-vendor.example/newsticker/news-feed.xml";
+        string url = Environment.GetEnvironmentVariable("FEED_URL") ?? "https://www.newsfeed-vendor.example/newsticker/news-feed.xml";
         string feedResult = await httpClient.GetStringAsync(url);
 
         FeedList.Clear();

@@ -3,24 +3,10 @@ using BitRateCalculator.Services;
 using BitRateCalculator.Helpers;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using Peak.Can.Bitrate;
 
 namespace BitRateCalculator.Pages.SJA
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class Page4_SJA1000_Page : ContentPage
-	{
-		public Page4_SJA1000_Page()
-		{
-			InitializeComponent();
-			// Each page gets its own view model, so it opens with all filters off and default
-			// values.
-			BindingContext = new Page4_SJA1000_ViewModel();
-		}
-	}
-
 	public class Page4_SJA1000_ViewModel:ViewModelBase
 	{
 		private bool _isSamplePointChecked;
@@ -188,27 +174,27 @@ namespace BitRateCalculator.Pages.SJA
 				EntryValidation.ValidateSynchronisationJumpWidth(TxtSyncronisationJumpWidth, MinimumSyncronisationJumpWidth, MaximumSyncronisationJumpWidth);
 
 				//Make any adjustments to "FilterBy"
-				Calculator.FilterBy &= FilterOptions.Error;
-				// FilterBy was cut down to the Error flag just above, so a filter unchecked since
+				Calculator.FilterBy &= FilterOptions.None;
+				// FilterBy was cut down to None just above, so a filter unchecked since
 				// an earlier run is dropped from the seeker, which SimpleIoc shares across calls.
 				// Each checked box adds its own flag back.
 				if (IsSamplePointChecked)
 				{
-					Calculator.FilterBy |= FilterOptions.SplPoint;
+					Calculator.FilterBy |= FilterOptions.SamplePoint;
 					BoundCalculator sp = new BoundCalculator(TxtSamplePointFrom, TxtSamplePointTo);
 					Calculator.MinimumSamplePoint = sp.LowerBound;
 					Calculator.MaximumSamplePoint = sp.UpperBound;
 				}
 				if (IsTimeQuantaChecked)
 				{
-					Calculator.FilterBy |= FilterOptions.TimeQannta;
+					Calculator.FilterBy |= FilterOptions.TimeQuantumCount;
 					BoundCalculator tq = new BoundCalculator(TxtTimeQuantaFrom, TxtTimeQuantaTo);
 					Calculator.MinimumTimeQuantumCount = (uint)tq.LowerBound;
 					Calculator.MaximumTimeQuantumCount = (uint)tq.UpperBound;
 				}
 				if (IsSyncronisationJumpWidthChecked)
 				{
-					Calculator.FilterBy |= FilterOptions.SyncJumpWidth;
+					Calculator.FilterBy |= FilterOptions.SynchronizationJumpWidth;
 					// Convert.ToUInt32 throws on text that is not a non-negative whole number. The
 					// catch below handles it.
 					Calculator.SynchronizationJumpWidth = Convert.ToUInt32(TxtSyncronisationJumpWidth);
