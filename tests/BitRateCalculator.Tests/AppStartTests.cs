@@ -1,6 +1,10 @@
+using System;
 using System.Linq;
 using BitRateCalculator.Pages.CAN;
+using BitRateCalculator.Pages.CANFD;
+using BitRateCalculator.Pages.FlexCAN;
 using BitRateCalculator.Pages.MISC;
+using BitRateCalculator.Pages.SJA;
 using Xamarin.Forms;
 using Xunit;
 
@@ -8,18 +12,34 @@ namespace BitRateCalculator.Tests
 {
     public class AppStartTests
     {
-        [Fact]
-        public void StartScreenOpensCalculatorWithDefaults()
+        [Theory]
+        [InlineData("CAN", typeof(Page3_CAN_Config_Page))]
+        [InlineData("CAN FD", typeof(Page3_CANFD_Page))]
+        [InlineData("FlexCAN", typeof(Page3_FlexCAN_Page))]
+        [InlineData("SJA1000", typeof(Page3_SJA1000_Page))]
+        public void StartScreenOpensCalculatorWithDefaults(string entry, Type firstPage)
         {
             Phone.Start();
             Assert.IsType<MainPage>(Phone.CurrentPage);
 
-            Phone.Tap("CAN");
+            Phone.Tap(entry);
 
-            var page = Assert.IsType<Page3_CAN_Config_Page>(Phone.CurrentPage);
-            var entries = Phone.Descendants(page).OfType<Entry>().Select(e => e.Text).ToList();
+            Assert.IsType(firstPage, Phone.CurrentPage);
+            var entries = Phone.Descendants(Phone.CurrentPage).OfType<Entry>().Select(e => e.Text).ToList();
             Assert.Contains("500", entries);
             Assert.Contains("0", entries);
+        }
+
+        [Fact]
+        public void LoadResultsOpensTheListOfSavedResults()
+        {
+            Phone.Start();
+            System.IO.File.WriteAllText(System.IO.Path.Combine(new BitRateCalculator.Droid.FolderPath_Android().GetFolderPath(), "CAN_500000.csv"), "");
+
+            Phone.Tap("Load results");
+
+            var list = Phone.Descendants(Assert.IsType<LoadFileView>(Phone.CurrentPage)).OfType<ListView>().Single();
+            Assert.Equal(new[] { "CAN_500000" }, list.ItemsSource.Cast<object>().Select(i => i.ToString()));
         }
 
         [Fact]
