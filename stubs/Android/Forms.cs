@@ -2,7 +2,6 @@
 // that the head calls; not Android. Forms runs without renderers: the phone stand-in shows the pages.
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -39,8 +38,6 @@ namespace Xamarin.Forms
         /// </summary>
         private sealed class PlatformServices : IPlatformServices
         {
-            private static readonly HttpClient Http = new HttpClient();
-
             public bool IsInvokeRequired => false;
 
             public string RuntimePlatform => Device.Android;
@@ -99,7 +96,7 @@ namespace Xamarin.Forms
 
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
             {
-                return Http.GetStreamAsync(uri, cancellationToken);
+                throw new NotSupportedException("The app loads no images from addresses.");
             }
 
             public IIsolatedStorageFile GetUserStoreForApplication()

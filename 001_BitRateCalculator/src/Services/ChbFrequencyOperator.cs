@@ -16,7 +16,7 @@ namespace BitRateCalculator.Services
         /// </summary>
         public class ChbFrequency
         {
-            internal readonly ClockFrequency Clock;
+            internal ClockFrequency Clock { get; }
 
             public ChbFrequency(ClockFrequency clock)
             {

@@ -93,7 +93,10 @@ namespace BitRateCalculator.Services.BitRateCalculation
             return Invariant($"{phase.BitsPerSecond};{phase.SamplePoint};{phase.BRP};{phase.TSEG1};{phase.TSEG2};{phase.SJW};{phase.TimeQuanta}");
         }
 
-        private static string GetFilterText(FilterOptions filter, double minSamplePoint, double maxSamplePoint, uint minQuanta, uint maxQuanta, uint jumpWidth)
+        /// <summary>
+        /// The filters of one phase (or of a classic CAN lookup) as mail text.
+        /// </summary>
+        internal static string GetFilterText(FilterOptions filter, double minSamplePoint, double maxSamplePoint, uint minQuanta, uint maxQuanta, uint jumpWidth)
         {
             return "sample point: " + (filter.HasFlag(FilterOptions.SamplePoint) ? Invariant($"{minSamplePoint} to {maxSamplePoint} %") : "any")
                 + ", quanta per bit: " + (filter.HasFlag(FilterOptions.TimeQuantumCount) ? Invariant($"{minQuanta} to {maxQuanta}") : "any")

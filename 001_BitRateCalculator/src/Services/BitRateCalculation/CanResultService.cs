@@ -70,9 +70,8 @@ namespace BitRateCalculator.Services.BitRateCalculation
                 Invariant($"{GetFamily()} bit rate calculation"),
                 Invariant($"Bit rate: {_seeker.TargetedBitsPerSecond} bit/s, allowed deviation {_seeker.BitrateTolerance} %"),
                 "Clock frequencies: " + clocks,
-                "Sample point: " + (filter.HasFlag(FilterOptions.SamplePoint) ? Invariant($"{_seeker.MinimumSamplePoint} to {_seeker.MaximumSamplePoint} %") : "any"),
-                "Quanta per bit: " + (filter.HasFlag(FilterOptions.TimeQuantumCount) ? Invariant($"{_seeker.MinimumTimeQuantumCount} to {_seeker.MaximumTimeQuantumCount}") : "any"),
-                "Jump width: " + (filter.HasFlag(FilterOptions.SynchronizationJumpWidth) ? Invariant($"{_seeker.SynchronizationJumpWidth}") : "any"),
+                "Filters: " + CanFDResultService.GetFilterText(filter, _seeker.MinimumSamplePoint, _seeker.MaximumSamplePoint,
+                    _seeker.MinimumTimeQuantumCount, _seeker.MaximumTimeQuantumCount, _seeker.SynchronizationJumpWidth),
                 Invariant($"Matches: {_seeker.LastResults.Count}"),
                 "",
                 "The results are attached as a CSV file.");
