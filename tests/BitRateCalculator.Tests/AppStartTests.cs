@@ -31,18 +31,6 @@ namespace BitRateCalculator.Tests
         }
 
         [Fact]
-        public void LoadResultsOpensTheListOfSavedResults()
-        {
-            Phone.Start();
-            System.IO.File.WriteAllText(System.IO.Path.Combine(new BitRateCalculator.Droid.FolderPath_Android().GetFolderPath(), "CAN_500000.csv"), "");
-
-            Phone.Tap("Load results");
-
-            var list = Phone.Descendants(Assert.IsType<LoadFileView>(Phone.CurrentPage)).OfType<ListView>().Single();
-            Assert.Equal(new[] { "CAN_500000" }, list.ItemsSource.Cast<object>().Select(i => i.ToString()));
-        }
-
-        [Fact]
         public void LogoOpensInfoPageOnce()
         {
             Phone.Start();

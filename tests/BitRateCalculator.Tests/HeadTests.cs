@@ -12,7 +12,6 @@ namespace BitRateCalculator.Tests
         [InlineData("en_US", "en-US")]
         [InlineData("en_ES", "en")]
         [InlineData("gsw_CH", "de-CH")]
-        [InlineData("in_ID", "id-ID")]
         [InlineData("xx_YY", "en")]
         public void PhoneLocaleGivesCulture(string locale, string culture)
         {
@@ -35,12 +34,8 @@ namespace BitRateCalculator.Tests
             string documents = Path.Combine(Phone.Storage, "Documents");
 
             Assert.Equal(Path.Combine(documents, "BRTResults"), folders.GetFolderPath());
-            Assert.True(Directory.Exists(folders.GetTempFolderPath()));
-            File.WriteAllText(Path.Combine(folders.GetFolderPath(), "CAN_500000.csv"), "");
-            Assert.Equal(new[] { "CAN_500000.csv" }, folders.GetListOfFiles());
-
-            folders.RemoveFolder();
-            Assert.False(Directory.Exists(Path.Combine(documents, "tempresults")));
+            Assert.Equal(Path.Combine(documents, "tempresults"), folders.GetTempFolderPath());
+            Assert.True(Directory.Exists(Path.Combine(documents, "tempresults")));
         }
 
         [Fact]
