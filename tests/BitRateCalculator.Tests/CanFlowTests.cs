@@ -62,6 +62,9 @@ namespace BitRateCalculator.Tests
             Phone.Settle();
             Assert.False(second.AreDetailsVisible);
             Assert.Null(results.SelectedMatch);
+            results.SelectMatchItemCommand.Execute("2");
+            Phone.Settle();
+            Assert.Equal((false, true), (first.AreDetailsVisible, second.AreDetailsVisible));
         }
 
         [Fact]

@@ -124,7 +124,7 @@ namespace BitRateCalculator.Pages
         public ICommand SelectMatchItemCommand => _selectMatchItemCommand ?? (_selectMatchItemCommand = new RelayCommand<string>(SetUpASelectedMatch)); 
         private void SetUpASelectedMatch(string id)
         {
-            SelectedMatch = ObservableMatches.Where(ro => ro.Id == 1).FirstOrDefault();
+            SelectedMatch = ObservableMatches.Where(ro => ro.Id.ToString() == id).FirstOrDefault();
         }
 
         public ImageSource SortingDirectionImageUp
@@ -161,6 +161,7 @@ namespace BitRateCalculator.Pages
                 // The argument is replaced when a previous selection exists, so its value is never
                 // read.
                 HandlePreviouseSelection(new CANMatch());
+                SelectedMatch = null;
                 RearrangeMatchIds();
                 UpdateAlreadyDisplayedElements(_criteriaToSortBy);
             }
@@ -208,11 +209,11 @@ namespace BitRateCalculator.Pages
                             _currentlyLastItemIndex = Matches.ElementAt(i).Id;
                         }
                     }
+                    SetLoadingIndicatorOff();
                 });
                 // Unsubscribed so the handler runs once. A second run would append the results to
                 // Matches again.
                 m_seeker.OnLookupFinished -= OnLookupFinished;
-                SetLoadingIndicatorOff();
             }
             catch (Exception ex)
             {

@@ -244,6 +244,7 @@ namespace BitRateCalculator.Pages.CANFD
                 // gives the new first match Id 1, so paging keeps working.
                 Matches.Reverse();
                 HandlePreviouseSelection(new CANFDMatch());
+                SelectedMatch = null;
                 RearrangeMatchIds();
 
                 UpdateAlreadyDisplayedElements(_criteriaToSortBy);
@@ -326,12 +327,12 @@ namespace BitRateCalculator.Pages.CANFD
                             _currentlyLastItemIndex = Matches.ElementAt(j).Id;
                         }
                     }
+                    SetLoadingIndicatorOff();
                 });
 
                 // A new delegate for the same target and method compares equal, so this removes
                 // the subscription and the handler runs once per lookup.
                 m_seekerFD.OnLookupFinished -= new LookUpFinishedEventHandler(OnLookupFinished);
-                SetLoadingIndicatorOff();
             }
             catch (Exception e)
             {
