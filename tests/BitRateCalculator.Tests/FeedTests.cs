@@ -90,6 +90,10 @@ namespace BitRateCalculator.Tests
             ((IListViewController)Phone.Descendants(Phone.CurrentPage).OfType<ListView>().Single()).NotifyRowTapped(1, null);
             Assert.True(feed.FeedList[1].IsDescriptionVisible);
             Assert.Equal(new[] { false, true, false }, feed.FeedList.Select(i => i.HasThisFeedBeenRead));
+            feed.SelectedFeed = null;
+            var list = Phone.Descendants(Phone.CurrentPage).OfType<ListView>().Single();
+            Image arrow = Phone.Descendants(list.TemplatedItems[1]).OfType<Image>().Last();
+            Assert.Contains("[open] " + new Uri(feed.FeedList[1].Link), Phone.Printed(() => TapImage(arrow)));
 
             NavigationViewModel restarted = Start(server.Url, Phone.Storage);
             Assert.Equal(new[] { false, true, false }, restarted.FeedList.Select(i => i.HasThisFeedBeenRead));
@@ -105,10 +109,11 @@ namespace BitRateCalculator.Tests
             NavigationViewModel.LatestFeed = DateTime.Parse("Tue, 05 Mar 2024 09:00:00 GMT");
             int first = server.Feed.IndexOf("<item>");
             server.Feed = server.Feed.Insert(first, "<item><title>Newer</title><link>https://www.vendor.example/news/can</link>"
-                + "<pubDate>Tue, 05 Mar 2024 09:00:01 GMT</pubDate><description>&lt;p&gt;a&lt;p&gt;b</description></item>");
+                + "<pubDate>Tue, 05 Mar 2024 09:00:01 GMT</pubDate><description>&lt;p&gt;a&lt;/p&gt;</description></item>");
 
             NavigationViewModel navigation = Start(server.Url, Phone.Storage);
             Assert.True(navigation.IsThereANewFeed);
+            Assert.Equal("a", navigation.FeedList[0].Description);
             Assert.Equal(new[] { true, true, false, false }, navigation.FeedList.Select(i => i.HasThisFeedBeenRead));
         }
 

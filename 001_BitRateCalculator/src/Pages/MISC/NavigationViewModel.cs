@@ -139,11 +139,13 @@ namespace BitRateCalculator.Pages.MISC
     private string GetFeedDescription(XElement item)
     {
       string output = string.Empty;
+      string description = (string)item.Element("description") ?? string.Empty;
 
       // Descriptions with list markup get fixed text. Otherwise the text after the second "<p>" is
-      // used, e.g. "a<p>b<p>c</p>" splits into "a", "b", "c</p>" and gives "c".
-      if (item.Element("description").Value.Contains("<li>")) return "Explore this feed on the company's web page";
-      else output = item.Element("description").Value.Split(new[] { "<p>" }, StringSplitOptions.None)[2].Replace("<strong>", "").Replace("</p>", "").Replace("</strong>", "");
+      // used, e.g. "a<p>b<p>c</p>" splits into "a", "b", "c</p>" and gives "c"; with fewer "<p>"
+      // the last piece is used, e.g. "<p>a</p>" gives "a".
+      if (description.Contains("<li>")) return "Explore this feed on the company's web page";
+      else output = description.Split(new[] { "<p>" }, StringSplitOptions.None).Take(3).Last().Replace("<strong>", "").Replace("</p>", "").Replace("</strong>", "");
 
       return output;
     }

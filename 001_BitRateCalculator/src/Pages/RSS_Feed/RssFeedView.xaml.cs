@@ -16,9 +16,9 @@ namespace BitRateCalculator.Pages.RSS_Feed
 
         private void OnGOTOSiteClicked(object sender, EventArgs e)
         {
-            // Uses SelectedFeed from the list's two-way binding, not the tapped cell's item; Uri
-            // throws on null or relative links.
-            Device.OpenUri(new Uri(_rssFeedVm.SelectedFeed.Link));
+            // Uses the tapped cell's item, whichever row is selected; Uri throws on null or
+            // relative links.
+            Device.OpenUri(new Uri(((RssItem)((BindableObject)sender).BindingContext).Link));
         }
     }
 }
