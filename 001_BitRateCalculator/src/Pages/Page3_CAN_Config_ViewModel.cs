@@ -103,7 +103,7 @@ namespace BitRateCalculator.Pages
 
                 // The unit picks a power of 1000. For example, "1.5" in Mbit/s gives 1000^2 × 1.5
                 // = 1,500,000 bit/s. An unknown unit gives exponent 0, which is plain bit/s.
-                double tempRes = Math.Pow(1000, GetIndexOfASelectedUnit()) * Convert.ToDouble(_txtBitRate);
+                double tempRes = Math.Round(Math.Pow(1000, GetIndexOfASelectedUnit()) * Convert.ToDouble(_txtBitRate), 6);
 
                 // The seeker takes whole bits per second, so a fractional result such as 0.0005
                 // kbit/s = 0.5 is rejected.

@@ -128,7 +128,7 @@ namespace BitRateCalculator.Pages.CANFD
 
                 // The unit picks a power of 1000: "kbit/s" gives 1000, "Mbit/s" gives 1,000,000,
                 // and any other unit gives 1. For example, "2" Mbit/s becomes 2,000,000 bit/s.
-                double val = Math.Pow(1000, GetIndexOfASelectedUnit(_cbbUnitNominal)) * Convert.ToDouble(_txtNominalBitRate);
+                double val = Math.Round(Math.Pow(1000, GetIndexOfASelectedUnit(_cbbUnitNominal)) * Convert.ToDouble(_txtNominalBitRate), 6);
 
                 // A rate must come out as whole bits per second. "1.5" kbit/s passes as 1500, but
                 // "0.0005" kbit/s gives 0.5 and is rejected.
@@ -143,7 +143,7 @@ namespace BitRateCalculator.Pages.CANFD
 
 
 
-                val = Math.Pow(1000, GetIndexOfASelectedUnit(_cbbUnitData)) * Convert.ToDouble(_txtDataBitRate);
+                val = Math.Round(Math.Pow(1000, GetIndexOfASelectedUnit(_cbbUnitData)) * Convert.ToDouble(_txtDataBitRate), 6);
 
                 if (val % 1 != 0)
                 {

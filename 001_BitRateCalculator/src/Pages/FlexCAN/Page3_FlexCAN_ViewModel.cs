@@ -94,7 +94,7 @@ namespace BitRateCalculator.Pages.FlexCAN
                 // and any other unit gives 1 (bit/s). For example, "1.5" in Mbit/s becomes
                 // 1,500,000.
                 double index = Math.Pow(1000, GetIndexOfASelectedUnit());
-                double bitRate = index * Convert.ToDouble(_txtBitRate);
+                double bitRate = Math.Round(index * Convert.ToDouble(_txtBitRate), 6);
 
                 // A whole number of bits per second is required, so "1.0005" kbit/s (1000.5) is
                 // rejected.

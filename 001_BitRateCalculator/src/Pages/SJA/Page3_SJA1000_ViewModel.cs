@@ -106,7 +106,7 @@ namespace BitRateCalculator.Pages.SJA
                 double index = GetIndexOfASelectedUnit();
                 // The unit index is used as a power of 1000. For example, "500" with "kbit/s"
                 // gives 1000^1 × 500 = 500000 bit/s.
-                double bitsPerSeccond = Math.Pow(1000, index) * Convert.ToDouble(_txtBitRate);
+                double bitsPerSeccond = Math.Round(Math.Pow(1000, index) * Convert.ToDouble(_txtBitRate), 6);
                 // Fractional bit rates are rejected here. Otherwise Convert.ToInt32 would silently
                 // round them, so "1.0005" kbit/s (1000.5) must fail.
                 if (bitsPerSeccond % 1 != 0)
