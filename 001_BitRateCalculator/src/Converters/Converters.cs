@@ -15,9 +15,9 @@ namespace BitRateCalculator.Converters
             // A null array yields null instead of false.
             if (values == null)
                 return null;
-            // values[1] must be a string; true only when it matches values[0].ToString() exactly,
-            // compared ordinally and case-sensitively.
-            return ((String)values[1]).Equals(values[0].ToString()) ? true : false;
+            // True only when values[1] is a string that matches values[0].ToString() exactly,
+            // compared ordinally and case-sensitively; a cleared or unset selection gives false.
+            return values[1] is String selected && values[0] != null && selected.Equals(values[0].ToString());
         }
 
         public Object [] ConvertBack(Object value, Type [] targetType, Object parameter, System.Globalization.CultureInfo culture)

@@ -185,6 +185,7 @@ namespace BitRateCalculator.Pages
             TxtSamplePointFrom = 75.ToString();
             TxtSamplePointTo = 85.ToString();
             AvailableFrequencies = new ObservableCollection<ChbFrequency>(ChbFrequencyOperator.AllAvailableFrequencies);
+            RaisePropertyChanged(() => AvailableFrequencies);
         }
 
         private void UpdateAnObservableCollection(ChbFrequency match)

@@ -240,6 +240,7 @@ namespace BitRateCalculator.Pages.CANFD
             TxtTimeQuantaFrom = MinimumTimeQuanta.ToString();
             TxtTimeQuantaTo = MaximumTimeQuanta.ToString();
             AvailableFrequencies = new ObservableCollection<ChbFrequencyOperator.ChbFrequency>(ChbFrequencyOperator.AllAvailableFrequencies);
+            RaisePropertyChanged(() => AvailableFrequencies);
         }
         /// <summary>
         /// Removing and reinserting the same item at its index raises collection-change events, so

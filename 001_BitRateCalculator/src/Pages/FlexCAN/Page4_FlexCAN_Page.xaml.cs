@@ -154,7 +154,7 @@ namespace BitRateCalculator.Pages.FlexCAN {
 			};
 			timeQuantaFrom.SetBinding(IsEnabledProperty, new Binding("IsTimeQuantaChecked"));
 			timeQuantaFrom.SetBinding(Entry.TextProperty, new Binding("TxtTimeQuantaFrom", BindingMode.TwoWay));
-			timeQuantaFrom.Behaviors.Add(CreateRangeValidation(locator, "Page4_SJA1000", "MinimumTimeQuanta", "MaximumTimeQuanta"));
+			timeQuantaFrom.Behaviors.Add(CreateRangeValidation(locator, "Page4_FlexCAN", "MinimumTimeQuanta", "MaximumTimeQuanta"));
 			timeQuantaRange.Children.Add(timeQuantaFrom, 1, 0);
 
 			timeQuantaRange.Children.Add(CreateValueLabel("tqs"), 2, 0);
@@ -168,7 +168,7 @@ namespace BitRateCalculator.Pages.FlexCAN {
 			};
 			timeQuantaTo.SetBinding(IsEnabledProperty, new Binding("IsTimeQuantaChecked"));
 			timeQuantaTo.SetBinding(Entry.TextProperty, new Binding("TxtTimeQuantaTo", BindingMode.TwoWay));
-			timeQuantaTo.Behaviors.Add(CreateRangeValidation(locator, "Page4_SJA1000", "MinimumTimeQuanta", "MaximumTimeQuanta"));
+			timeQuantaTo.Behaviors.Add(CreateRangeValidation(locator, "Page4_FlexCAN", "MinimumTimeQuanta", "MaximumTimeQuanta"));
 			timeQuantaRange.Children.Add(timeQuantaTo, 4, 0);
 
 			timeQuantaRange.Children.Add(CreateValueLabel("tqs"), 5, 0);
