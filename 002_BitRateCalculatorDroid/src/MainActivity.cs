@@ -45,7 +45,7 @@ namespace BitRateCalculator.Droid
             }
             if (PackageManager.CheckPermission(Manifest.Permission.ReadExternalStorage, PackageName)
                 != Permission.Granted
-                && PackageManager.CheckPermission(Manifest.Permission.WriteExternalStorage, PackageName)
+                || PackageManager.CheckPermission(Manifest.Permission.WriteExternalStorage, PackageName)
                 != Permission.Granted)
             {
                 string[] PERMISSIONS = {
