@@ -87,11 +87,11 @@ namespace BitRateCalculator.Tests
             var feed = (RssFeedViewModel)Assert.IsType<RssFeedView>(Phone.CurrentPage).BindingContext;
             Assert.Equal(new[] { "New CAN FD interface", "Trade fair dates", "Bit rate calculator updated" }, feed.FeedList.Select(i => i.Title));
             Assert.False(newMark.IsVisible);
-            ((IListViewController)Phone.Descendants(Phone.CurrentPage).OfType<ListView>().Single()).NotifyRowTapped(1, null);
+            var list = Phone.Descendants(Phone.CurrentPage).OfType<ListView>().Single();
+            ((IListViewController)list).NotifyRowTapped(1, null);
             Assert.True(feed.FeedList[1].IsDescriptionVisible);
             Assert.Equal(new[] { false, true, false }, feed.FeedList.Select(i => i.HasThisFeedBeenRead));
             feed.SelectedFeed = null;
-            var list = Phone.Descendants(Phone.CurrentPage).OfType<ListView>().Single();
             Image arrow = Phone.Descendants(list.TemplatedItems[1]).OfType<Image>().Last();
             Assert.Contains("[open] " + new Uri(feed.FeedList[1].Link), Phone.Printed(() => TapImage(arrow)));
 
