@@ -45,8 +45,8 @@ namespace BitRateCalculator.Pages.CANFD
 				if (isCalculationSuccessful)
 				{
 					await Navigation.PushAsync (new Page5_CANFD_Page());
-					// The spinner flag is cleared only after the results page is pushed; a false
-					// result or an exception leaves it set.
+					// The spinner flag is cleared only after the results page is pushed; on a false
+					// result CalculateBitRateValues has cleared it, and an exception leaves it set.
 					viewModel.IsLoadingResults = false;
 				}
 			}

@@ -27,7 +27,7 @@ namespace BitRateCalculator.Pages.FlexCAN
             {
                 // Results open only when CompileValues returns true.
                 await Navigation.PushAsync(new Page4_FlexCAN_Page());
-                // Cleared only after the push completes; a failed compile leaves it set.
+                // Cleared only after the push completes; a failed compile has cleared it in CompileValues.
                 page3_SJA1000_ViewModel.IsLoadingResults = false;
             }
         }
