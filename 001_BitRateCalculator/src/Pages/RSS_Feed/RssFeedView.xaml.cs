@@ -7,8 +7,6 @@ namespace BitRateCalculator.Pages.RSS_Feed
     [XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class RssFeedView : ContentPage
     {
-        private RssFeedViewModel _rssFeedVm = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<RssFeedViewModel>();
-        
         public RssFeedView ()
 		{
 			InitializeComponent ();
