@@ -1,10 +1,8 @@
 using Plugin.Settings;
 using System;
-using Xamarin.Forms.Xaml;
 
 namespace BitRateCalculator.Pages.CANFD
 {
-    [XamlFilePath("Pages\\CANFD\\Page4\\Page4_CANFD_Page.xaml")]
     public partial class Page4_CANFD_Page : Xamarin.Forms.ContentPage
 	{
         private async void OnNextButtonClicked(object sender, EventArgs e)
