@@ -22,7 +22,6 @@ namespace BitRateCalculator.Pages.CANFD
     /// </summary>
     public class Page5_CANFD_ViewModel : ViewModelBase
     {
-        #region Is here
         private CANFDMatch _selectedMatch;
         Xamarin.Forms.ImageSource _sortingDirectionImageUp;
         Xamarin.Forms.ImageSource _sortingDirectionImageDown;
@@ -208,7 +207,6 @@ namespace BitRateCalculator.Pages.CANFD
                 RaisePropertyChanged(nameof(SoringDirectionImageDown));
             }
         }
-        #endregion
 
         /// <summary>
         /// It is an event handler that will be used in Xamarin.iOS implementation in
@@ -226,7 +224,6 @@ namespace BitRateCalculator.Pages.CANFD
             InitAndProcess();
         }
 
-        #region Is here    
         /// <summary>
         /// Changes the direction of the sorting results.
         /// It either treats the case of sorting in ascending order or
@@ -483,9 +480,7 @@ namespace BitRateCalculator.Pages.CANFD
                 }
             }
         }
-        #endregion
 
-        #region Original region
         /// <summary>
         /// This method is called when the sorting criteia is changed and a new criteria is 
         /// selected and it updates the result page according to the selected criteria.
@@ -651,6 +646,5 @@ namespace BitRateCalculator.Pages.CANFD
         {
             IsLoadingResults = false;
         }
-        #endregion
     }
 }
