@@ -21,7 +21,7 @@ namespace BitRateCalculator.Droid
             // Java renders locales like "en_US", so the underscore becomes a hyphen for .NET to
             // parse "en-US".
             androidLanguage = AndroidToDotnetLanguage(androidLocale.ToString().Replace("_", "-")); // Related to bug https://bugzilla.xamarin.com/show_bug.cgi?id=28635
-            var cultureInfo = (CultureInfo)null;
+            CultureInfo cultureInfo = null;
 
             try
             {

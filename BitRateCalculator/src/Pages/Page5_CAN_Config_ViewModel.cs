@@ -298,7 +298,7 @@ namespace BitRateCalculator.Pages
                 Matches.Add(new CANMatch()
                 {
                     Id = count,
-                    Frequency = ((int)(UInt32)item.Frequency / 1000000).ToString(),
+                    Frequency = ((int)item.Frequency / 1000000).ToString(),
                     BitDuration = item.TimeQuanta.ToString(),
                     Bitrate = (Math.Round(item.BitsPerSecond, 2)).ToString(),
                     SamplePoint = (Math.Round(item.SamplePoint, 2)).ToString(),

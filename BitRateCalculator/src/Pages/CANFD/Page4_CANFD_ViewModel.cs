@@ -156,7 +156,7 @@ namespace BitRateCalculator.Pages.CANFD
         {
             // The other CAN FD page models fetch the same BitrateSeekerFD from SimpleIoc and add
             // their filters to it, so the state set here is shared.
-            m_seekerFD = (BitrateSeekerFD)SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
+            m_seekerFD = SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
             AvailableFrequencies = new ObservableCollection<ChbFrequencyOperator.ChbFrequency>(ChbFrequencyOperator.AllAvailableFrequencies);
 
             SetToDefaults();

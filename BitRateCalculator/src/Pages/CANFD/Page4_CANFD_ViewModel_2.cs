@@ -120,7 +120,7 @@ namespace BitRateCalculator.Pages.CANFD
         {
             // The seeker is fetched on each call, so this always works on the instance the first
             // page has just reset and filled.
-            BitrateSeekerFD StoredBitrateSeeker = (BitrateSeekerFD)SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
+            BitrateSeekerFD StoredBitrateSeeker = SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
 
             try
             {

@@ -109,7 +109,7 @@ namespace BitRateCalculator.Pages.CANFD
                 return false;
             }
 
-            BitrateSeekerFD StoredBitrateSeeker = (BitrateSeekerFD)SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
+            BitrateSeekerFD StoredBitrateSeeker = SimpleIoc.Default.GetInstance<BitrateSeekerFD>();
             // XOR is applied only after the flag is found set. On an unset flag it would turn the
             // SJW filter on.
             if ((StoredBitrateSeeker.ArbitrationFilterBy & FilterOptions.SynchronizationJumpWidth) != FilterOptions.None)

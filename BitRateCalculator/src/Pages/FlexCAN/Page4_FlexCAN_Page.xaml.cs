@@ -259,7 +259,7 @@ namespace BitRateCalculator.Pages.FlexCAN {
 		/// update controls already created.
 		/// </summary>
 		private static string Translate(string key) {
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private static Label CreateTitleLabel(string key) {
