@@ -24,8 +24,7 @@ namespace BitRateCalculator.Droid
                 //loaded by its assembly name (not the dll's file name), so no dll reference is needed
                 Assembly lib = Assembly.Load("PeakBitrateStd");
                 string version = lib.GetName().Version.ToString();
-                string shortVersion = new string(version.Reverse().Skip(4).Reverse().ToArray());
-                return shortVersion;
+                return new string(version.Reverse().Skip(4).Reverse().ToArray());
             }
             catch
             {

@@ -83,8 +83,7 @@ namespace BitRateCalculator.Droid
             File folder = new File(GetFolderPath());
             // Returns bare file names, not full paths. Java yields null if the folder cannot be
             // listed.
-            string[] listoffiles = folder.List();
-            return listoffiles;
+            return folder.List();
         }
 
         public string GetFilePath()

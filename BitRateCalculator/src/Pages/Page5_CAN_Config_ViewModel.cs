@@ -437,8 +437,7 @@ namespace BitRateCalculator.Pages
             try
             {
                 // Both sharing paths write a file, so each checks storage permission first.
-                var result = DependencyService.Get<IFolderPath>().StoragePermissionsAllowd();
-                if (result)
+                if (DependencyService.Get<IFolderPath>().StoragePermissionsAllowd())
                 {
                     string textFile = canResultService.GetResult();
                     string fileTemplateName = canResultService.GetNameTemplate();
@@ -460,8 +459,7 @@ namespace BitRateCalculator.Pages
         }
         public void SaveFileAction()
         {
-            var result = DependencyService.Get<IFolderPath>().StoragePermissionsAllowd();
-            if (result)
+            if (DependencyService.Get<IFolderPath>().StoragePermissionsAllowd())
             {
                 string textFile = canResultService.GetResult();
                 string fileTemplateName = canResultService.GetNameTemplate();

@@ -13,9 +13,8 @@ namespace BitRateCalculator.Pages.CANFD
                 // model object that other callers get from the container.
                 var ViewModel = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<Page4_CANFD_ViewModel>();
                 ViewModel.IsLoadingResults = true;
-                var Valid = ViewModel.CompileValues();
 
-                if (Valid)
+                if (ViewModel.CompileValues())
                 {
                     await Navigation.PushAsync(new Page4_CANFD_Page2());
                     ViewModel.IsLoadingResults = false;
@@ -36,9 +35,8 @@ namespace BitRateCalculator.Pages.CANFD
 
             // Assumes this handler is attached only to ListViews; any other sender throws here.
             var TappedListView = (Xamarin.Forms.ListView)sender;
-            object NullObject = null;
             // Clearing the selection removes the tap highlight.
-            TappedListView.SelectedItem = NullObject;
+            TappedListView.SelectedItem = null;
         }
     }
 }

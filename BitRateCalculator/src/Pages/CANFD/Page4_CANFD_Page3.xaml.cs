@@ -38,11 +38,8 @@ namespace BitRateCalculator.Pages.CANFD
 				// show spinner
 				viewModel.IsLoadingResults = true;
 
-				//call the function that calculates the values
-				bool isCalculationSuccessful = viewModel.CalculateBitRateValues();
-
-				//if successfull
-				if (isCalculationSuccessful)
+				//call the function that calculates the values; if successfull
+				if (viewModel.CalculateBitRateValues())
 				{
 					await Navigation.PushAsync (new Page5_CANFD_Page());
 					// The spinner flag is cleared only after the results page is pushed; on a false
