@@ -194,7 +194,7 @@ namespace BitRateCalculator.Pages.CANFD
             // With nothing selected, the search falls back to the single clock value 80000000.
             if (clocks.Length == 0)
             {
-                clocks = new ClockFrequency[] { (ClockFrequency)80000000 };
+                clocks = new ClockFrequency[] { ClockFrequency.F80MHz };
             }
 
             m_seekerFD.TargetedFrequencies = clocks;

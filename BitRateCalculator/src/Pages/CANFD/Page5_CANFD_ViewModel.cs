@@ -428,7 +428,7 @@ namespace BitRateCalculator.Pages.CANFD
 
                 // On iOS the cell is also replaced so the collapse is redrawn. Other platforms
                 // rely on the property change alone.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     UpdateAnObservableCollection(SelectedMatch);
                 }

@@ -114,7 +114,7 @@ namespace BitRateCalculator.Pages.SJA
                     throw new ArgumentException("Bit rate value is outside the allowed range!");
                 }
                 m_seeker.Mode = BitrateType.BTR0BTR1;
-                m_seeker.RequiredFrequencies = new ClockFrequency[] {(ClockFrequency)8000000u};
+                m_seeker.RequiredFrequencies = new ClockFrequency[] { ClockFrequency.F8MHz };
                 // Results above Int32.MaxValue throw OverflowException, which the catch below
                 // reports.
                 m_seeker.TargetedBitsPerSecond = Convert.ToInt32(bitsPerSeccond);
