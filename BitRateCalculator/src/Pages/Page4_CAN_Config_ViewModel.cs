@@ -63,18 +63,18 @@ namespace BitRateCalculator.Pages
             /* 선택된 크리스탈 xtal 개수가 1일 때는 해제를 요청할 수 없도록 유도
                         그 이외의 개수를 가진다면 해제 요청 가능
             */
-            IEnumerable<ChbFrequency> household_singles = AvailableFrequencies.Where(x => x.isSelected == true);
+            IEnumerable<ChbFrequency> selectedFrequencies = AvailableFrequencies.Where(x => x.isSelected == true);
 
             // The query is deferred, so Count and ElementAt each rerun it over the current
             // collection.
-            if (household_singles.Count() == 1)
+            if (selectedFrequencies.Count() == 1)
             {
-                household_singles.ElementAt(0).isEnabledForSelection = false;
-                UpdateAnObservableCollection(household_singles.ElementAt(0));
+                selectedFrequencies.ElementAt(0).isEnabledForSelection = false;
+                UpdateAnObservableCollection(selectedFrequencies.ElementAt(0));
             }
             else
             {
-                foreach (ChbFrequency xtal in household_singles)
+                foreach (ChbFrequency xtal in selectedFrequencies)
                 {
                     if (xtal.isEnabledForSelection == false)
                     {
@@ -188,7 +188,7 @@ namespace BitRateCalculator.Pages
             RaisePropertyChanged(() => AvailableFrequencies);
         }
 
-        private void UpdateAnObservableCollection(ChbFrequency match)
+        private void UpdateAnObservableCollection(ChbFrequency frequency)
         {
             // Changes to the bound collection are made on the main thread.
             Device.BeginInvokeOnMainThread(() =>
@@ -197,11 +197,11 @@ namespace BitRateCalculator.Pages
                 1. 컬렉션의 필드 아이템들 중 지시된 인덱스를 삭제한다.
                 2. 해당 인덱스 위치로 갱신한 요소를 입력한다. 입력시 리스트뷰의 지속적 하이라이트 노이즈 제거 
                 */
-                int i = AvailableFrequencies.IndexOf(match);
+                int i = AvailableFrequencies.IndexOf(frequency);
                 // The item must be in AvailableFrequencies. Otherwise IndexOf returns -1 and
                 // RemoveAt throws ArgumentOutOfRangeException.
                 AvailableFrequencies.RemoveAt(i);
-                AvailableFrequencies.Insert(i, match);
+                AvailableFrequencies.Insert(i, frequency);
             }
             );
         }

@@ -46,15 +46,15 @@ namespace BitRateCalculator.Pages.CANFD
         {
             // This is a deferred query, so Count, ElementAt and the loop each re-run it. That is
             // fine here because only isEnabledForSelection changes, not isSelected.
-            var match = AvailableFrequencies.Where(x => x.isSelected);
-            if (match.Count() == 1)     //If 1 is selected we don't want to let it let deselected
+            var selectedFrequencies = AvailableFrequencies.Where(x => x.isSelected);
+            if (selectedFrequencies.Count() == 1)     //If 1 is selected we don't want to let it let deselected
             {
-                match.ElementAt(0).isEnabledForSelection = false;
-                UpdateAnObservableCollection(match.ElementAt(0));
+                selectedFrequencies.ElementAt(0).isEnabledForSelection = false;
+                UpdateAnObservableCollection(selectedFrequencies.ElementAt(0));
             }
             else
             {
-                foreach (ChbFrequencyOperator.ChbFrequency item in match)
+                foreach (ChbFrequencyOperator.ChbFrequency item in selectedFrequencies)
                 {
                     if (item.isEnabledForSelection == false)
                     {
@@ -248,13 +248,13 @@ namespace BitRateCalculator.Pages.CANFD
         /// still be in AvailableFrequencies by then. Otherwise IndexOf returns -1 and RemoveAt
         /// throws.
         /// </summary>
-        private void UpdateAnObservableCollection(ChbFrequencyOperator.ChbFrequency match)
+        private void UpdateAnObservableCollection(ChbFrequencyOperator.ChbFrequency frequency)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                int indexOfEnabled = AvailableFrequencies.IndexOf(match);
-                AvailableFrequencies.RemoveAt(indexOfEnabled);
-                AvailableFrequencies.Insert(indexOfEnabled, match);
+                int index = AvailableFrequencies.IndexOf(frequency);
+                AvailableFrequencies.RemoveAt(index);
+                AvailableFrequencies.Insert(index, frequency);
             });
         }
     }
