@@ -19,16 +19,16 @@ namespace BitRateCalculator.Pages.FlexCAN
         /// <param name="e"></param>
         private async void onButtonNextClicked(object sender, System.EventArgs e)
         {
-            Page3_FlexCAN_ViewModel page3_SJA1000_ViewModel = SimpleIoc.Default.GetInstance<Page3_FlexCAN_ViewModel>();
+            Page3_FlexCAN_ViewModel viewModel = SimpleIoc.Default.GetInstance<Page3_FlexCAN_ViewModel>();
 
             // Set before compiling so the loading state covers both validation and navigation.
-            page3_SJA1000_ViewModel.IsLoadingResults = true;
-            if (page3_SJA1000_ViewModel.CompileValues())
+            viewModel.IsLoadingResults = true;
+            if (viewModel.CompileValues())
             {
                 // Results open only when CompileValues returns true.
                 await Navigation.PushAsync(new Page4_FlexCAN_Page());
                 // Cleared only after the push completes; a failed compile has cleared it in CompileValues.
-                page3_SJA1000_ViewModel.IsLoadingResults = false;
+                viewModel.IsLoadingResults = false;
             }
         }
     }

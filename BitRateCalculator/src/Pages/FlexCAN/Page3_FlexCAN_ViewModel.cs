@@ -90,11 +90,11 @@ namespace BitRateCalculator.Pages.FlexCAN
                 {
                     EntryValidation.ValidateToleranceRange(TxtTolerance);
                 }
-                // The unit index is a power of 1000: kbit/s gives 1000, Mbit/s gives 1,000,000,
+                // The unit factor is a power of 1000: kbit/s gives 1000, Mbit/s gives 1,000,000,
                 // and any other unit gives 1 (bit/s). For example, "1.5" in Mbit/s becomes
                 // 1,500,000.
-                double index = Math.Pow(1000, GetIndexOfASelectedUnit());
-                double bitRate = Math.Round(index * Convert.ToDouble(_txtBitRate), 6);
+                double unitFactor = Math.Pow(1000, GetIndexOfASelectedUnit());
+                double bitRate = Math.Round(unitFactor * Convert.ToDouble(_txtBitRate), 6);
 
                 // A whole number of bits per second is required, so "1.0005" kbit/s (1000.5) is
                 // rejected.

@@ -202,7 +202,7 @@ namespace BitRateCalculator.Pages.FlexCAN
         {
             // SimpleIoc hands out a shared seeker, so filter settings written here stay in effect
             // for every later search that uses it.
-            BitrateSeeker newBitrateSeeker = SimpleIoc.Default.GetInstance<BitrateSeeker>();
+            BitrateSeeker bitrateSeeker = SimpleIoc.Default.GetInstance<BitrateSeeker>();
 
             try
             {
@@ -213,37 +213,37 @@ namespace BitRateCalculator.Pages.FlexCAN
                 EntryValidation.ValidateSynchronisationJumpWidth(TxtSyncronisationJumpWidth, MinimumSyncronisationJumpWidth, MaximumSyncronisationJumpWidth);
 
                 // FilterBy Reset
-                newBitrateSeeker.FilterBy &= FilterOptions.None;
+                bitrateSeeker.FilterBy &= FilterOptions.None;
 
                 // Filter by Sample Point
                 if (IsSamplePointChecked)
                 {
                     // The flags are OR'd, so each enabled filter adds to the set cleared just
                     // above.
-                    newBitrateSeeker.FilterBy |= FilterOptions.SamplePoint;
+                    bitrateSeeker.FilterBy |= FilterOptions.SamplePoint;
 
                     BoundCalculator SamplePointBounds = new BoundCalculator(TxtSamplePointFrom, TxtSamplePointTo);
-                    newBitrateSeeker.MinimumSamplePoint = SamplePointBounds.LowerBound;
-                    newBitrateSeeker.MaximumSamplePoint = SamplePointBounds.UpperBound;
+                    bitrateSeeker.MinimumSamplePoint = SamplePointBounds.LowerBound;
+                    bitrateSeeker.MaximumSamplePoint = SamplePointBounds.UpperBound;
                 }
 
                 // Filter by TQ (Time Quanta)
                 if (IsTimeQuantaChecked)
                 {
-                    newBitrateSeeker.FilterBy |= FilterOptions.TimeQuantumCount;
+                    bitrateSeeker.FilterBy |= FilterOptions.TimeQuantumCount;
 
                     BoundCalculator TimeQuantaBounds = new BoundCalculator(TxtTimeQuantaFrom, TxtTimeQuantaTo);
-                    newBitrateSeeker.MinimumTimeQuantumCount = (uint) TimeQuantaBounds.LowerBound;
-                    newBitrateSeeker.MaximumTimeQuantumCount = (uint) TimeQuantaBounds.UpperBound;
+                    bitrateSeeker.MinimumTimeQuantumCount = (uint) TimeQuantaBounds.LowerBound;
+                    bitrateSeeker.MaximumTimeQuantumCount = (uint) TimeQuantaBounds.UpperBound;
                 }
 
                 // Filter by Synchronization Jump Width
                 if (IsSyncronisationJumpWidthChecked)
                 {
-                    newBitrateSeeker.FilterBy |= FilterOptions.SynchronizationJumpWidth;
+                    bitrateSeeker.FilterBy |= FilterOptions.SynchronizationJumpWidth;
                     // Convert.ToUInt32 throws on non-integer text such as "2.5". The catch below
                     // turns that into an alert.
-                    newBitrateSeeker.SynchronizationJumpWidth = Convert.ToUInt32(TxtSyncronisationJumpWidth);
+                    bitrateSeeker.SynchronizationJumpWidth = Convert.ToUInt32(TxtSyncronisationJumpWidth);
                 }
 
                 // True means the seeker is set up and the caller may run the search.
