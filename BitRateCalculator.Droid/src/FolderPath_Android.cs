@@ -61,13 +61,13 @@ namespace BitRateCalculator.Droid
         {
             File directoryResult = Android.OS.Environment.ExternalStorageDirectory;
             string path = directoryResult.AbsolutePath + BASE_FOLDER;
-            bool hasNoSdCard = path.Contains(SDCARD_STORAGE);
+            bool pathIsOnSdCard = path.Contains(SDCARD_STORAGE);
             //no sd card mounted -> redirect to app internal storage
             bool sdCardMounted = Android.OS.Environment.MediaMounted.Equals(Android.OS.Environment.ExternalStorageState);
 
             // Falls back only when storage is unmounted and the path contains "sdcard". The
             // Personal folder is returned without being created here.
-            if (!sdCardMounted && hasNoSdCard)
+            if (!sdCardMounted && pathIsOnSdCard)
             {
                 return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             }

@@ -61,9 +61,9 @@ namespace BitRateCalculator.Pages.MISC
         private string GetFilePath(string selectedFile)
         {
             string correctedFileName = FilePersistence.CheckFileExtension(selectedFile);
-            string filePath = DependencyService.Get<IFolderPath>().GetFolderPath();
+            string folderPath = DependencyService.Get<IFolderPath>().GetFolderPath();
 
-            return System.IO.Path.Combine(filePath, correctedFileName);
+            return System.IO.Path.Combine(folderPath, correctedFileName);
         }
     }
 }
