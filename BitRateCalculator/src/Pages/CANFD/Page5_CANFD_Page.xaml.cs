@@ -85,18 +85,18 @@ namespace BitRateCalculator.Pages.CANFD
             SortingDirectionImageUp.IsVisible = !SortingDirectionImageUp.IsVisible;
             SortingDirectionImageDown.IsVisible = !SortingDirectionImageDown.IsVisible;
 
-            ObservableCollection<CANFDMatch> Matches = this.Matches.ItemsSource as ObservableCollection<CANFDMatch>;
+            ObservableCollection<CANFDMatch> matches = this.Matches.ItemsSource as ObservableCollection<CANFDMatch>;
 
             // After a re-sort, jump without animation to the first match.
-            this.Matches.ScrollTo(Matches.FirstOrDefault(), ScrollToPosition.Start, false);
+            this.Matches.ScrollTo(matches.FirstOrDefault(), ScrollToPosition.Start, false);
         }
 
         private void OnPickerIndexChanged(object sender, EventArgs e)
         {
 
-            ObservableCollection<CANFDMatch> Matches = this.Matches.ItemsSource as ObservableCollection<CANFDMatch>;
+            ObservableCollection<CANFDMatch> matches = this.Matches.ItemsSource as ObservableCollection<CANFDMatch>;
 
-            this.Matches.ScrollTo(Matches.FirstOrDefault(), ScrollToPosition.Start, false);
+            this.Matches.ScrollTo(matches.FirstOrDefault(), ScrollToPosition.Start, false);
 
         }
 
@@ -130,7 +130,7 @@ namespace BitRateCalculator.Pages.CANFD
             var numberOfMatchesLabel = new global::Xamarin.Forms.Label();
             this.SortingDirectionImageUp = new global::Xamarin.Forms.Image();
             this.SortingDirectionImageDown = new global::Xamarin.Forms.Image();
-            var sortingDirectionTapGestureRecognizer = new global::Xamarin.Forms.Button();
+            var sortingDirectionButton = new global::Xamarin.Forms.Button();
             var grdResults = new global::Xamarin.Forms.Grid();
             this.Matches = new NoAnimationListView();
             var AddItemsToCollection = new global::BitRateCalculator.Helpers.Behaviors.EventToCommandBehavior();
@@ -199,15 +199,15 @@ namespace BitRateCalculator.Pages.CANFD
             SortingDirectionImageDown.SetValue(global::Xamarin.Forms.VisualElement.ScaleProperty, 1.0);
             SortingDirectionImageDown.SetBinding(global::Xamarin.Forms.Image.SourceProperty, new global::Xamarin.Forms.Binding("SoringDirectionImageDown", global::Xamarin.Forms.BindingMode.TwoWay));
             grdTitle.Children.Add(this.SortingDirectionImageDown);
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, global::Xamarin.Forms.Color.Transparent);
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.Grid.ColumnProperty, 3);
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.VisualElement.OpacityProperty, 0.2);
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.View.MarginProperty, new global::Xamarin.Forms.Thickness(0, 0, 13, 0));
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.View.HorizontalOptionsProperty, global::Xamarin.Forms.LayoutOptions.FillAndExpand);
-            sortingDirectionTapGestureRecognizer.SetValue(global::Xamarin.Forms.View.VerticalOptionsProperty, global::Xamarin.Forms.LayoutOptions.FillAndExpand);
-            sortingDirectionTapGestureRecognizer.SetBinding(global::Xamarin.Forms.Button.CommandProperty, new global::Xamarin.Forms.Binding("SortingDirectionToggledCommand"));
-            sortingDirectionTapGestureRecognizer.Clicked += OnChangedSortingDirectionButtonClicked;
-            grdTitle.Children.Add(sortingDirectionTapGestureRecognizer);
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, global::Xamarin.Forms.Color.Transparent);
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.Grid.ColumnProperty, 3);
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.VisualElement.OpacityProperty, 0.2);
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.View.MarginProperty, new global::Xamarin.Forms.Thickness(0, 0, 13, 0));
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.View.HorizontalOptionsProperty, global::Xamarin.Forms.LayoutOptions.FillAndExpand);
+            sortingDirectionButton.SetValue(global::Xamarin.Forms.View.VerticalOptionsProperty, global::Xamarin.Forms.LayoutOptions.FillAndExpand);
+            sortingDirectionButton.SetBinding(global::Xamarin.Forms.Button.CommandProperty, new global::Xamarin.Forms.Binding("SortingDirectionToggledCommand"));
+            sortingDirectionButton.Clicked += OnChangedSortingDirectionButtonClicked;
+            grdTitle.Children.Add(sortingDirectionButton);
             grdAll.Children.Add(grdTitle);
             grdResults.SetValue(global::Xamarin.Forms.Grid.RowProperty, 1);
             grdResults.SetValue(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, global::Xamarin.Forms.Color.WhiteSmoke);
