@@ -103,11 +103,11 @@ namespace BitRateCalculator.Pages
 
                 // The unit picks a power of 1000. For example, "1.5" in Mbit/s gives 1000^2 × 1.5
                 // = 1,500,000 bit/s. An unknown unit gives exponent 0, which is plain bit/s.
-                double tempRes = Math.Round(Math.Pow(1000, GetIndexOfASelectedUnit()) * Convert.ToDouble(_txtBitRate), 6);
+                double bitsPerSecond = Math.Round(Math.Pow(1000, GetIndexOfASelectedUnit()) * Convert.ToDouble(_txtBitRate), 6);
 
                 // The seeker takes whole bits per second, so a fractional result such as 0.0005
                 // kbit/s = 0.5 is rejected.
-                if(tempRes % 1 != 0)
+                if(bitsPerSecond % 1 != 0)
                 {
                     throw new ArgumentException("Bit rate value is outside the allowed range!");
                 }
@@ -115,7 +115,7 @@ namespace BitRateCalculator.Pages
                 m_seeker.Mode = BitrateType.Flexible;
                 // Values above int.MaxValue throw OverflowException here, and the catch below
                 // shows it as an alert.
-                m_seeker.TargetedBitsPerSecond = Convert.ToInt32(tempRes);
+                m_seeker.TargetedBitsPerSecond = Convert.ToInt32(bitsPerSecond);
                 m_seeker.BitrateTolerance = IsChbExactMatchChecked ? Convert.ToDouble(_txtTolerance) : 0;
 
                 return true;
